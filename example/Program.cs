@@ -85,6 +85,7 @@ public class Player
 
     public string Do(string line)
     {
+        Frame();
         var word = line.Split(' ');
         switch (word[0])
         {
