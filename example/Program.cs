@@ -147,7 +147,7 @@ public class Player
             }
             dynamic behaviour = tile.GetComponent<MonoBehaviour>();
             VideoPlayer video = behaviour.m_video;
-            parts.Add(text + (video.url != null ? $" video {video.url} {(video.isPlaying ? "playing" : "paused")}" : Picture(behaviour.m_image)));
+            parts.Add(text + (video.url != null ? $" {(video.targetTexture == null || behaviour.m_raw_image.texture != video.targetTexture ? "unshown " : "")}video {video.url} {(video.isPlaying ? "playing" : "paused")}" : Picture(behaviour.m_image)));
         }
         if (m_large != null) parts.Add($"large{Picture(m_large)} selected {m_menu.m_content_index}");
         parts.Add($"banner {m_banner.position.x:0}");

@@ -102,6 +102,7 @@ public class LauncherTests
     {
         Assert.StartsWith("black off end off | (480,980) image 320x180 | (480,880) image 64x64 | large image 320x180 selected 0 |",
             Scene(Sample, "list2.txt", "Content2").Do(""));
+        Assert.Contains("| (480,880) video ", Scene(Root("0"), "list", "Content2").Do(""));
     }
 
     [Fact]

@@ -36,6 +36,9 @@ public class SubContent : MonoBehaviour,IPointerEnterHandler
         m_application_path = application_path;
 
         if (img_path.Substring(img_path.Length-3) == "mp4") {
+            RenderTexture texture = new RenderTexture(1920, 1080, 0);
+            m_raw_image.texture = texture;
+            m_video.targetTexture = texture;
             m_video.url = img_path;
             m_type = ContentType.eVideo;
         } else {
