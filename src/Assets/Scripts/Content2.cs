@@ -8,7 +8,7 @@ using System;
 
 public class Content2 : MonoBehaviour
 {
-    private float m_brank = 0.0f;
+    private float m_cooldown = 0.0f;
     List<SubContent> m_contens = new List<SubContent>();
     
     public string m_root_path;
@@ -46,7 +46,7 @@ public class Content2 : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        m_brank -= Time.deltaTime;
+        m_cooldown -= Time.deltaTime;
 
         if(m_process != null && m_process.HasExited) {
             m_process = null;
@@ -61,7 +61,7 @@ public class Content2 : MonoBehaviour
     }
 
     public void GameStart() {
-        if (m_brank > 0.0f || m_process !=null) return;
+        if (m_cooldown > 0.0f || m_process !=null) return;
         var  content = m_contens[m_content_index].GetComponent<SubContent>();
 
         string cd = System.IO.Directory.GetCurrentDirectory();
@@ -80,7 +80,7 @@ public class Content2 : MonoBehaviour
         m_process = ps;
         m_black.SetActive(true);
         m_end_button.SetActive(true);
-        m_brank = 2.0f;
+        m_cooldown = 2.0f;
     }
     public void Quit()
     {

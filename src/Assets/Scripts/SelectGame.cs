@@ -7,7 +7,7 @@ using System;
 
 public class SelectGame : MonoBehaviour
 {
-    private float m_brank = 0.0f;
+    private float m_cooldown = 0.0f;
     List<Content> m_contens = new List<Content>();
     
     public string m_root_path;
@@ -53,7 +53,7 @@ public class SelectGame : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        m_brank -= Time.deltaTime;
+        m_cooldown -= Time.deltaTime;
 
         if(m_process != null && m_process.HasExited) {
             m_process = null;
@@ -66,7 +66,7 @@ public class SelectGame : MonoBehaviour
     }
 
     public void GameStart(Content content) {
-        if (m_brank > 0.0f || m_process !=null) return;
+        if (m_cooldown > 0.0f || m_process !=null) return;
 
         string cd = System.IO.Directory.GetCurrentDirectory();
 
@@ -83,7 +83,7 @@ public class SelectGame : MonoBehaviour
         m_process = ps;
         m_black.SetActive(true);
         m_end_button.SetActive(true);
-        m_brank = 2.0f;
+        m_cooldown = 2.0f;
         m_play_content = content;
 
         foreach (var c in m_contens) {
