@@ -62,7 +62,7 @@ public class Content2 : MonoBehaviour
 
     public void GameStart() {
         if (m_cooldown > 0.0f || m_process !=null) return;
-        var  content = m_contens[m_content_index].GetComponent<SubContent>();
+        var  content = m_contens[m_content_index];
 
         string cd = System.IO.Directory.GetCurrentDirectory();
 
