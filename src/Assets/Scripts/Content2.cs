@@ -28,7 +28,7 @@ public class Content2 : MonoBehaviour
         var application_path_list = System.IO.File.ReadAllLines(m_root_path + m_application_list_file);
         for (int i = 0; i < application_path_list.Length; i++) {
             if (string.IsNullOrEmpty(application_path_list[i])) continue;
-            var param = application_path_list[i].Split(char.Parse(","), StringSplitOptions.None);
+            var param = application_path_list[i].Split(',');
 
             var content = Instantiate(m_contnt_prehub, m_contens_transform);
             SubContent sub_content = content.GetComponent<SubContent>();

@@ -37,7 +37,7 @@ public class SelectGame : MonoBehaviour
             new Vector2(960,-540)};
         for (int i = 0; i < application_path_list.Length; i++) {
             if (string.IsNullOrEmpty(application_path_list[i])) continue;
-            var param = application_path_list[i].Split(char.Parse(","), StringSplitOptions.None);
+            var param = application_path_list[i].Split(',');
 
             var content= Instantiate(m_contnt_prehub, m_contens_transform);
             Content c = content.GetComponent<Content>();
