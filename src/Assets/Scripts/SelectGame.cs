@@ -30,7 +30,7 @@ public class SelectGame : MonoBehaviour
 
         }
 
-        Vector2[] array =
+        Vector2[] positions =
             {new Vector2(0,0),
             new Vector2(960,0),
             new Vector2(0,-540),
@@ -41,7 +41,7 @@ public class SelectGame : MonoBehaviour
 
             var content= Instantiate(m_contnt_prehub, m_contens_transform);
             Content c = content.GetComponent<Content>();
-            content.GetComponent<RectTransform>().localPosition = array[i];
+            content.GetComponent<RectTransform>().localPosition = positions[i];
             c.Init(m_root_path+param[0], m_root_path+param[1], param[2], param[3]);
             m_contens.Add(c);
 
